@@ -25,6 +25,7 @@ namespace GeneralBehaviour
         public AudioClip interactiveAudioClip;
         public AudioClip simpleSuccessAudioClip;
         public AudioClip simpleErrorAudioClip;
+        public AudioClip minusScoreAudioClip;
         public AudioSource stepSoundAudioSource;
 
         /// <summary>
@@ -112,6 +113,11 @@ namespace GeneralBehaviour
         public void PlayMinusScoreAudioClip()
         {
             Debug.Log("播放播放扣分的音频");
+            if (tipSoundIsOn)       //主题的音效
+            {
+                interactiveAudioSource.clip = minusScoreAudioClip;
+                interactiveAudioSource.Play();
+            }
         }
         /// <summary> 根具制定的音频剪辑播放 </summary>
         public void PlayAudioClip(AudioClip audioClip)

@@ -297,4 +297,36 @@ namespace GeneralBehaviour
             }
         }
     }
+    /// <summary> 提示窗口：展示一条提示信息 </summary>
+    public class TipsWinManager : TFStaticWindow
+    {
+        public static TipsWinManager Instance;
+
+        public Text tipsText;
+
+        protected override void Awake()
+        {
+            if (Instance != null)
+            {
+                Instance = null;
+            }
+            Instance = this;
+            base.Awake();
+        }
+        private void Start()
+        {
+            if (tipsText == null)
+            {
+                tipsText = transform.Find("Panel/Text").GetComponent<Text>();
+            }
+            CloseWindow(true);
+        }
+
+        // 展示提示信息
+        public void ShowTips(string _tipsString)
+        {
+            tipsText.text = _tipsString;
+            OpenWindow();
+        }
+    }
 }
