@@ -42,7 +42,7 @@ namespace GeneralBehaviour
                 yield return null;
             }
 
-            colorsBlock.colorMultiplier = 0;
+            colorsBlock.colorMultiplier = 1;
             myButton.colors = colorsBlock;
         }
 

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace GeneralBehaviour
 {
     /// <summary>
-    /// Hides by shrinking to hideScale. Shows by growing from the current scale to a tenth of the
-    /// original, then out to the full size.
+    /// Hides by shrinking to hideScale. Shows by growing from the current scale to a tenth past the
+    /// original, then settling back to the full size.
     /// </summary>
     public class ObjScaleBehavior : ShowOrHideBehavior
     {
@@ -43,7 +43,7 @@ namespace GeneralBehaviour
         public override void Show()
         {
             base.Show();
-            transform.DOScale(oriScale * 0.1f, behaviorTime * 0.8f).onComplete = () =>
+            transform.DOScale(oriScale * 1.1f, behaviorTime * 0.8f).onComplete = () =>
             {
                 transform.DOScale(oriScale, behaviorTime * 0.2f);
             };

@@ -28,9 +28,7 @@ namespace GeneralBehaviour
         {
             if (immediatly == false)
             {
-                // DOMove sends the object to the absolute world position (0, -yDelta, 0), not to a
-                // point relative to where it is.
-                transform.DOMove(-Vector3.up * yDelta, behaviorTime, false);
+                transform.DOMove(transform.position - Vector3.up * yDelta, behaviorTime, false);
             }
 
             base.Hide(immediatly);
@@ -39,10 +37,7 @@ namespace GeneralBehaviour
         public override void Show()
         {
             base.Show();
-
-            // Also an absolute position: the object goes to (0, yDelta, 0) in world space wherever
-            // it was placed.
-            transform.DOMove(Vector3.up * yDelta, behaviorTime, false);
+            transform.DOMove(transform.position + Vector3.up * yDelta, behaviorTime, false);
         }
     }
 }
