@@ -45,6 +45,10 @@ namespace GeneralBehaviour.Tests
             toggle.GetComponent<Toggle>().interactable = false;
             Assert.Null(Click(button));
             Assert.Null(Click(toggle));
+
+            SoundManager.Instance = null;
+            button.GetComponent<Button>().interactable = true;
+            Pointer(button, ExecuteEvents.pointerClickHandler);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace UnityEngine
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var value = field.GetValue(component);
-                    if (value is Object o && map.TryGetValue(o, out var mapped) && field.Name != nameof(Transform.parentTransform))
+                    if (value is Object o && map.TryGetValue(o, out var mapped))
                     {
                         field.SetValue(component, mapped);
                     }
