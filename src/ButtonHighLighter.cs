@@ -22,6 +22,7 @@ namespace GeneralBehaviour
         /// </summary>
         public void FlashOn(float duration = 5f)
         {
+            FlashOff();
             flashOnCoroutine = StartCoroutine(StartFlash(duration));
         }
 
@@ -49,7 +50,13 @@ namespace GeneralBehaviour
         //关闭高亮闪烁
         public void FlashOff()
         {
-            StopCoroutine(flashOnCoroutine);
+            if (flashOnCoroutine != null)
+            {
+                StopCoroutine(flashOnCoroutine);
+            }
+            var colorsBlock = myButton.colors;
+            colorsBlock.colorMultiplier = 1;
+            myButton.colors = colorsBlock;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace GeneralBehaviour
         public static IEnumerator RequestGet(string url, Action<object> callback, string dateType, string _token,
             Action<string> errorCallBack = null)
         {
-            var request = UnityWebRequest.Get(url);
+            using var request = UnityWebRequest.Get(url);
             request.SetRequestHeader("Content-Type", "application/json;charset=utf-8");
             if (!string.IsNullOrEmpty(userSession))
             {
@@ -91,7 +91,7 @@ namespace GeneralBehaviour
             // The string is sent as UTF-8 bytes, so non-ASCII text in the JSON reaches the server
             // unchanged.
             byte[] bytes = Encoding.UTF8.GetBytes(postData);
-            var request = new UnityWebRequest(url, "POST");
+            using var request = new UnityWebRequest(url, "POST");
             request.SetRequestHeader("Content-Type", "Application/json");
             if (!string.IsNullOrEmpty(_token))
             {
@@ -126,7 +126,7 @@ namespace GeneralBehaviour
         public static IEnumerator RequestPost(string url, byte[] postBytes, Action<object> callback, string dateType,
             string _token, Action<string> failedCallBack = null)
         {
-            var request = new UnityWebRequest(url, "POST");
+            using var request = new UnityWebRequest(url, "POST");
 
             request.uploadHandler = new UploadHandlerRaw(postBytes);
 
@@ -165,7 +165,7 @@ namespace GeneralBehaviour
         public static IEnumerator RequestPostWithoutData(string url, Action<object> callback, string dateType,
             string _token, Action<string> failedCallBack = null)
         {
-            var request = new UnityWebRequest(url, "POST");
+            using var request = new UnityWebRequest(url, "POST");
             request.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
             if (!string.IsNullOrEmpty(_token))
             {
@@ -213,7 +213,7 @@ namespace GeneralBehaviour
                 form.AddField(sv[0], sv[1]);
             }
 
-            var request = UnityWebRequest.Post(url, form);
+            using var request = UnityWebRequest.Post(url, form);
             request.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
             if (!string.IsNullOrEmpty(_token))
             {
@@ -293,7 +293,7 @@ namespace GeneralBehaviour
         /// A fileName with no extension is used as the folder's relative name; otherwise the
         /// folder's own name is used. Only the file named fileName is sent with showName and the
         /// folder size; the others go with size 0. Subfolders recurse with their own relative path
-        /// as fileName, so that path has no extension and becomes their parentName.
+        /// as fileName; it holds a backslash, so it becomes their parentName even with a dot in it.
         /// </summary>
         public static IEnumerator UploadFolder(string requestUrl, string folderPath,
             string category = "默认", string showName = "", string fileName = "",
@@ -302,7 +302,7 @@ namespace GeneralBehaviour
             Action<string> failedAction = null)
         {
             var parentName = "";
-            if (Path.GetExtension(fileName) == "")
+            if (Path.GetExtension(fileName) == "" || fileName.Contains("\\"))
                 parentName = fileName;
             else
                 parentName = Path.GetFileName(folderPath);
@@ -360,7 +360,7 @@ namespace GeneralBehaviour
             fileName = Path.GetFileName(filePath);
             var fileData = File.ReadAllBytes(filePath);
 
-            var request = new UnityWebRequest(requestUrl, "POST");
+            using var request = new UnityWebRequest(requestUrl, "POST");
             request.method = "POST";
             byte[] boundary = UnityWebRequest.GenerateBoundary();
 
@@ -457,7 +457,7 @@ namespace GeneralBehaviour
             }
 
             // Fields go in the body, so the query string is removed from the address.
-            var request = UnityWebRequest.Post(parts[0], form);
+            using var request = UnityWebRequest.Post(parts[0], form);
             // 开始上传请求
             request.SendWebRequest();
 
@@ -496,7 +496,7 @@ namespace GeneralBehaviour
             form.AddBinaryData("file", fileData, fileName, "application/octet-stream");
 
             // 创建UnityWebRequest对象
-            var request = UnityWebRequest.Post(requestUrl, form);
+            using var request = UnityWebRequest.Post(requestUrl, form);
             // 开始上传请求
             request.SendWebRequest();
 
@@ -556,7 +556,7 @@ namespace GeneralBehaviour
             form.AddBinaryData("file", fileData, fileName, "application/octet-stream");
 
             // 创建UnityWebRequest对象
-            var request = UnityWebRequest.Post(parts[0], form);
+            using var request = UnityWebRequest.Post(parts[0], form);
             // 开始上传请求
             request.SendWebRequest();
 
@@ -606,7 +606,7 @@ namespace GeneralBehaviour
             form.AddBinaryData("file", fileData, fileName, "application/octet-stream");
 
             // 创建UnityWebRequest对象
-            var request = UnityWebRequest.Post(requestUrl, form);
+            using var request = UnityWebRequest.Post(requestUrl, form);
             // 开始上传请求
             request.SendWebRequest();
 

@@ -39,6 +39,7 @@ namespace GeneralBehaviour
 
         public virtual void Hide(bool immediatly = false)
         {
+            isVisible = false;
             if (immediatly == false)
             {
                 // The coroutine runs on this object, so turning it off by some other means stops
@@ -53,6 +54,7 @@ namespace GeneralBehaviour
 
         public virtual void Show()
         {
+            isVisible = true;
             this.gameObject.SetActive(true);
         }
 

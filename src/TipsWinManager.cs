@@ -123,8 +123,12 @@ namespace GeneralBehaviour
             {
                 bottomTran = transform.Find("Panel/Bottom");
             }
-            // Starts hidden with no fade so it doesn't flash on the first frame.
-            CloseWindow(true);
+            // Starts hidden with no fade so it doesn't flash on the first frame, unless Show has
+            // already opened it.
+            if (!isOpen)
+            {
+                CloseWindow(true);
+            }
         }
         private void Update()
         {
@@ -142,6 +146,7 @@ namespace GeneralBehaviour
                 Start();
             }
             tipsText.text = _msgString;
+            ClearContetn();
             enterBtn.gameObject.SetActive(true);
             cancelBtn.gameObject.SetActive(false);
             enterBtn.onClick.RemoveAllListeners();
@@ -151,6 +156,10 @@ namespace GeneralBehaviour
         public void Show(string _msgString, string[] _labelStrings,InputField.ContentType[] contentTypes, Action<string[]> enterAction, Action cancelAction = null)
         {
             OpenWindow();
+            if (tipsText == null)
+            {
+                Start();
+            }
             // With the same message and labels the old fields, and what the user typed in them,
             // are kept instead of being rebuilt.
             if (!IsSameData(_msgString, _labelStrings))
@@ -195,9 +204,9 @@ namespace GeneralBehaviour
             enterBtn.onClick.AddListener(() => {
                 if (HaveFilled())
                 {
-                    // Uses this call's label count; it matches inputFields because the fields were
-                    // built or kept for these same labels.
-                    string[] tempStrs = new string[_labelStrings.Length];
+                    // Uses this call's label count, none for null labels; it matches inputFields
+                    // because the fields were built or kept for these same labels.
+                    string[] tempStrs = new string[_labelStrings == null ? 0 : _labelStrings.Length];
                     for (int i = 0, num = tempStrs.Length; i < num; i++)
                     {
                         tempStrs[i] = inputFields[i].text;
@@ -290,9 +299,9 @@ namespace GeneralBehaviour
                 {
                     Destroy(itemsObjs[i]);
                 }
-                // labelTexts is kept, so IsSameData can still compare against texts of destroyed
-                // items; they have been destroyed, so the compare can fail and force a rebuild.
+                // labelTexts goes too, so IsSameData can't match the texts of destroyed items.
                 itemsObjs = null;
+                labelTexts = null;
                 inputFields = null;
             }
         }
@@ -319,12 +328,19 @@ namespace GeneralBehaviour
             {
                 tipsText = transform.Find("Panel/Text").GetComponent<Text>();
             }
-            CloseWindow(true);
+            if (!isOpen)
+            {
+                CloseWindow(true);
+            }
         }
 
         // 展示提示信息
         public void ShowTips(string _tipsString)
         {
+            if (tipsText == null)
+            {
+                Start();
+            }
             tipsText.text = _tipsString;
             OpenWindow();
         }

@@ -153,9 +153,15 @@ namespace GeneralBehaviour.Tests
             var folder = Directory.CreateDirectory(Path.Combine(root, "model")).FullName;
             File.WriteAllText(Path.Combine(folder, "main.ab"), "12345");
             File.WriteAllText(Path.Combine(folder, "shot.png"), "123");
-            File.WriteAllText(Directory.CreateDirectory(Path.Combine(folder, "sub")).FullName + "/b.txt", "12");
+            File.WriteAllText(Directory.CreateDirectory(Path.Combine(folder, "v1.2")).FullName + "/b.txt", "12");
             var answers = new List<JsonElement>();
+            // The relative path, which only Windows turns into the dir header, shows in the log.
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
             Run(UploadFolder(host + "/api/upload", folder, "默认", "Show", "main.ab", null, node => answers.Add(Json(node))));
+            Console.SetOut(console);
+            Assert.Contains("传附带文件：model\\v1.2\\b.txt", log.ToString());
             Assert.Equal(new[] { "b.txt", "main.ab", "shot.png" }, answers.Select(a => a.GetProperty("files")[0].GetProperty("fileName").GetString()).OrderBy(n => n));
             Assert.Equal(new[] { "main.ab Show 10" },
                 answers.Where(a => Header(a, "name") != "").Select(a => $"{a.GetProperty("files")[0].GetProperty("fileName").GetString()} {Header(a, "name")} {Header(a, "size")}"));

@@ -124,12 +124,15 @@ namespace GeneralBehaviour.Tests
             Frames(3);
             Assert.Equal(1f, button.colors.colorMultiplier);
 
+            // A second FlashOn replaces the running flash, and FlashOff ends it at 1 even mid-pulse.
+            highlighter.FlashOn(5f);
+            Frames(4, 0.07f);
             highlighter.FlashOn(5f);
             Frames(4, 0.07f);
             highlighter.FlashOff();
-            var stopped = button.colors.colorMultiplier;
+            Assert.Equal(1f, button.colors.colorMultiplier);
             Frames(4, 0.07f);
-            Assert.Equal(stopped, button.colors.colorMultiplier);
+            Assert.Equal(1f, button.colors.colorMultiplier);
         }
     }
 }

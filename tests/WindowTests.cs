@@ -203,5 +203,40 @@ namespace GeneralBehaviour.Tests
             Assert.Equal("", Field(form, 0).text);
             Assert.Equal(5, form.itemsParent.childCount);
         }
+
+        [Fact]
+        public void WindowShownBeforeItsFirstFrameStaysOpenAndDialogShowsOnlyItsOwnContent()
+        {
+            var tips = TipsWindow();
+            tips.ShowTips("提示");
+            var dialog = InputWindow();
+            dialog.Show("已保存");
+            Frames(1);
+            Assert.True(tips.GetComponent<CanvasGroup>().interactable);
+            Assert.True(dialog.GetComponent<CanvasGroup>().interactable);
+
+            var form = InputWindow();
+            var group = form.GetComponent<CanvasGroup>();
+            string[] entered = null;
+            void Show(string[] labels) => form.Show("登录", labels, null, texts => entered = texts);
+            Show(new[] { "用户" });
+            Frames(1);
+            Assert.True(group.interactable);
+
+            form.Show("提示");
+            Assert.Equal(new[] { "Text", "Bottom" }, Enumerable.Range(0, form.itemsParent.childCount).Select(i => form.itemsParent.GetChild(i).name));
+
+            Show(new[] { "用户" });
+            Show(null);
+            Show(new[] { "用户" });
+            Field(form, 0).text = "admin";
+            Pointer(form.enterBtn.gameObject, ExecuteEvents.pointerClickHandler);
+            Assert.Equal(new[] { "admin" }, entered);
+
+            Show(null);
+            Pointer(form.enterBtn.gameObject, ExecuteEvents.pointerClickHandler);
+            Assert.Empty(entered);
+            Assert.False(group.interactable);
+        }
     }
 }

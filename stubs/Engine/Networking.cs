@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -53,6 +53,13 @@ namespace UnityEngine.Networking
             };
             request.SetRequestHeader("Content-Type", content.Headers.ContentType.ToString());
             return request;
+        }
+
+        /// <summary> Releases the handlers and their buffers, as the engine frees their native memory. </summary>
+        public void Dispose()
+        {
+            uploadHandler = null;
+            downloadHandler = null;
         }
 
         public void SetRequestHeader(string name, string value)
