@@ -377,14 +377,14 @@ namespace GeneralBehaviour
 
             // Example: a 120-byte header, 1000 bytes of data and a 40-byte trailer give a
             // 1160-byte body.
-            var fullBoundary = new byte[boundaryStringStart.Length + fileData.Length + boundaryStringEnd.Length];
-            boundaryStringStart.CopyTo(fullBoundary, 0);
-            fileData.CopyTo(fullBoundary, boundaryStringStart.Length);
-            boundaryStringEnd.CopyTo(fullBoundary, boundaryStringStart.Length + fileData.Length);
+            var fullBody = new byte[boundaryStringStart.Length + fileData.Length + boundaryStringEnd.Length];
+            boundaryStringStart.CopyTo(fullBody, 0);
+            fileData.CopyTo(fullBody, boundaryStringStart.Length);
+            boundaryStringEnd.CopyTo(fullBody, boundaryStringStart.Length + fileData.Length);
 
             request.SetRequestHeader("Content-Type",
                 "multipart/form-data; boundary=" + Encoding.UTF8.GetString(boundary));
-            request.SetRequestHeader("Content-Length", fullBoundary.Length.ToString());
+            request.SetRequestHeader("Content-Length", fullBody.Length.ToString());
             // Uses the token stored in GeneralWebRequestUtility, not a parameter, so SetToken must
             // have been called first for the upload to be authorised.
             if (!string.IsNullOrEmpty(GeneralWebRequestUtility.token))
@@ -396,7 +396,7 @@ namespace GeneralBehaviour
             request.SetRequestHeader("name", UnityWebRequest.EscapeURL(showName));
             request.SetRequestHeader("size", UnityWebRequest.EscapeURL(size.ToString()));
 
-            request.uploadHandler = new UploadHandlerRaw(fullBoundary);
+            request.uploadHandler = new UploadHandlerRaw(fullBody);
             request.downloadHandler = new DownloadHandlerBuffer();
             var sendRequest = request.SendWebRequest();
 

@@ -68,17 +68,17 @@ namespace GeneralBehaviour
         {
             // If SetHostUrl was never called, hostUrl is null and the address becomes just the
             // relative part.
-            var relativeurl = CombineHostUrlAndRelativeUrl(hostUrl, urlWithoutHostUrl);
+            var url = CombineHostUrlAndRelativeUrl(hostUrl, urlWithoutHostUrl);
             switch (method)
             {
                 case MethodType.GET:
-                    mainMono.StartCoroutine(GeneralHttpUtility.RequestGet(relativeurl, callBack, dataType,
+                    mainMono.StartCoroutine(GeneralHttpUtility.RequestGet(url, callBack, dataType,
                         withToken ? token : "", failedCallBack));
                     break;
                 case MethodType.Post:
                     // JsonUtility serialises only serialisable fields, not properties, so an
                     // anonymous object or a property-only object produces "{}".
-                    mainMono.StartCoroutine(GeneralHttpUtility.RequestPost(relativeurl, JsonUtility.ToJson(_object),
+                    mainMono.StartCoroutine(GeneralHttpUtility.RequestPost(url, JsonUtility.ToJson(_object),
                         callBack, dataType, withToken ? token : "", failedCallBack));
                     break;
             }
@@ -93,15 +93,15 @@ namespace GeneralBehaviour
             string dataType, bool withToken = true,
             Action<string> failedCallBack = null)
         {
-            var relativeurl = CombineHostUrlAndRelativeUrl(hostUrl, urlWithoutHostUrl);
+            var url = CombineHostUrlAndRelativeUrl(hostUrl, urlWithoutHostUrl);
             switch (method)
             {
                 case MethodType.GET:
-                    mainMono.StartCoroutine(GeneralHttpUtility.RequestGet(relativeurl, callBack, dataType,
+                    mainMono.StartCoroutine(GeneralHttpUtility.RequestGet(url, callBack, dataType,
                         withToken ? token : "", failedCallBack));
                     break;
                 case MethodType.Post:
-                    mainMono.StartCoroutine(GeneralHttpUtility.RequestPost(relativeurl, jsonString,
+                    mainMono.StartCoroutine(GeneralHttpUtility.RequestPost(url, jsonString,
                         callBack, dataType, withToken ? token : "", failedCallBack));
                     break;
             }

@@ -21,7 +21,7 @@ namespace GeneralBehaviour
         public UnityEvent onClickUp = new UnityEvent();
         public UnityEvent onClickCancel = new UnityEvent();
         bool isPointDown = false; float lastInvokeTime;
-        float m_Delay;
+        float pointDownTime;
         /// <summary>
         /// Overwrites any delay set in the Inspector, so the repeat always starts after 0.1 s.
         /// </summary>
@@ -34,7 +34,7 @@ namespace GeneralBehaviour
         {
             if (isPointDown == true)
             {
-                if (Time.time - m_Delay < delay)
+                if (Time.time - pointDownTime < delay)
                 {
                     return;
                 }
@@ -51,7 +51,7 @@ namespace GeneralBehaviour
         public void OnPointerDown(PointerEventData eventData)
         {
             isPointDown = true;
-            m_Delay = Time.time;
+            pointDownTime = Time.time;
             onClickDown?.Invoke();
         }
 

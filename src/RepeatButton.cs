@@ -17,7 +17,7 @@ namespace GeneralBehaviour
         public float delay = 1f;
         public UnityEvent onLongPress = new UnityEvent();
         bool isPointDown = false; float lastInvokeTime;
-        float m_Delay;
+        float pointDownTime;
         void Start()
         {
             // Replaces any delay set in the Inspector with 0.1 s.
@@ -28,7 +28,7 @@ namespace GeneralBehaviour
         {
             if (isPointDown == true)
             {
-                if (Time.time - m_Delay < delay)
+                if (Time.time - pointDownTime < delay)
                 {
                     return;
                 }
@@ -43,7 +43,7 @@ namespace GeneralBehaviour
         public void OnPointerDown(PointerEventData eventData)
         {
             isPointDown = true;
-            m_Delay = Time.time;
+            pointDownTime = Time.time;
         }
 
         public void OnPointerUp(PointerEventData eventData)

@@ -146,7 +146,7 @@ namespace GeneralBehaviour
                 Start();
             }
             tipsText.text = _msgString;
-            ClearContetn();
+            ClearContent();
             enterBtn.gameObject.SetActive(true);
             cancelBtn.gameObject.SetActive(false);
             enterBtn.onClick.RemoveAllListeners();
@@ -164,7 +164,7 @@ namespace GeneralBehaviour
             // are kept instead of being rebuilt.
             if (!IsSameData(_msgString, _labelStrings))
             {
-                ClearContetn();
+                ClearContent();
                 tipsText.text = _msgString;
                 if (_labelStrings != null && _labelStrings.Length > 0)
                 {
@@ -291,7 +291,7 @@ namespace GeneralBehaviour
         /// <summary>
         /// 清除TFInputWithLabel内容
         /// </summary>
-        void ClearContetn()
+        void ClearContent()
         {
             if (itemsObjs != null)
             {
