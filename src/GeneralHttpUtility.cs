@@ -258,10 +258,9 @@ namespace GeneralBehaviour
             var parentName = Path.GetFileName(rootFolderPath);
             foreach (var subFile in Directory.GetFiles(rootFolderPath))
             {
-                string subFilePath = subFile;
                 var subRelativePath = parentName + "/" + Path.GetFileName(subFile);
 
-                yield return UploadFile(requestUrl, subFilePath, category, "", subRelativePath, 0,
+                yield return UploadFile(requestUrl, subFile, category, "", subRelativePath, 0,
                     progressAction, doneAction, failedAction);
             }
 
@@ -313,14 +312,13 @@ namespace GeneralBehaviour
                 //files
                 foreach (var subFile in Directory.GetFiles(folderPath))
                 {
-                    string subFilePath = subFile;
                     if (Path.GetFileName(subFile) == fileName)
                     {
                         //传主文件。
                         var subRelativePath = parentName + "\\" + fileName;
                         Debug.Log("传主文件：" + subRelativePath);
                         var completedSize = GetFoldersSize(folderPath);
-                        yield return UploadFile(requestUrl, subFilePath, category, showName, subRelativePath,
+                        yield return UploadFile(requestUrl, subFile, category, showName, subRelativePath,
                             completedSize, progressAction, doneAction, failedAction);
                     }
                     else
@@ -329,7 +327,7 @@ namespace GeneralBehaviour
                         var subRelativePath = parentName + "\\" + Path.GetFileName(subFile);
                         Debug.Log("传附带文件：" + subRelativePath);
 
-                        yield return UploadFile(requestUrl, subFilePath, category, "", subRelativePath, 0,
+                        yield return UploadFile(requestUrl, subFile, category, "", subRelativePath, 0,
                             progressAction, doneAction, failedAction);
                     }
                 }
@@ -398,7 +396,7 @@ namespace GeneralBehaviour
 
             request.uploadHandler = new UploadHandlerRaw(fullBody);
             request.downloadHandler = new DownloadHandlerBuffer();
-            var sendRequest = request.SendWebRequest();
+            request.SendWebRequest();
 
             // Reports upload progress from 0 to 1 once per frame. It reflects this file only,
             // never the whole folder or bundle.
@@ -641,17 +639,13 @@ namespace GeneralBehaviour
             foreach (DirectoryInfo subFolder in folder.GetDirectories())
             {
                 //下级递归
-                var currentSubSize = GetFoldersSize(subFolder.FullName);
-                completedSize += currentSubSize;
-                continue;
+                completedSize += GetFoldersSize(subFolder.FullName);
             }
 
             //文件
             foreach (FileInfo file in folder.GetFiles())
             {
-                var currentFileSize = file.Length;
-                completedSize += currentFileSize;
-                continue;
+                completedSize += file.Length;
             }
 
             return completedSize;
